@@ -33,8 +33,11 @@ def result(cur):
         for v, i in zip(r, ints):
             if i:
                 out += b"\x00" if v is None else b"\x04" + struct.pack("<i", v)
+            elif v is None:
+                out += b"\xff\xff"
             else:
-                out += b"\xff\xff" if v is None else struct.pack("<H", len(str(v).encode("utf-16le"))) + str(v).encode("utf-16le")
+                text = str(v).encode("utf-16le")
+                out += struct.pack("<H", len(text)) + text
     return out + done(0x10, len(rows))
 
 
@@ -75,7 +78,7 @@ class Handler(socketserver.BaseRequestHandler):
     def handle(self):
         try:
             while True:
-                kind, data = 0, b""
+                data = b""
                 while True:
                     head = self.read(8)
                     kind = head[0]
