@@ -85,8 +85,16 @@ public class ODS_Manager_DataReader
 
         objConnection.Open();
         // CloseConnection ties the connection to the reader, so the caller must close the reader
-        // to release it.
-        return objCommand.ExecuteReader(CommandBehavior.CloseConnection);
+        // to release it. If the query fails, the connection is closed here.
+        try
+        {
+            return objCommand.ExecuteReader(CommandBehavior.CloseConnection);
+        }
+        catch
+        {
+            objConnection.Close();
+            throw;
+        }
     }
 
     /// <summary>
@@ -127,10 +135,11 @@ public class ODS_Manager_DataReader
 
         objCommand.Dispose();
 
-        // The count is stored under one fixed key, so each call replaces the previous value.
+        // The count is stored under one fixed key, so each call replaces the previous value. The
+        // caller gets this call's own count, since another request may replace the cached one.
         context.Cache["GetCount_Manager"] = iCount;
 
-        return (int) context.Cache["GetCount_Manager"];
+        return iCount;
 
     }
 
