@@ -123,7 +123,7 @@ public class ODS_Manager_DataReader
         // matches the listed rows.
         Sql += GetSqlString(objCommand, mg_sid, mg_name, mg_unit, btime, etime, mg_id);
 
-        using (SqlConnection objConn = objConnection)
+        using (objConnection)
         {
             objCommand.Connection = objConnection;
             objCommand.CommandText = Sql;
